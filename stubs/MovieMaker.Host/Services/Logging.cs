@@ -1,0 +1,66 @@
+// Stand-in for the host's logging, container and messenger (MovieMaker.LogFactory,
+// MovieMaker.DependencyInjection, MVVMLight.Messaging).
+using System;
+using System.Diagnostics;
+using System.Windows;
+using GalaSoft.MvvmLight.Ioc;
+using MovieMaker.LogFactory.ITF;
+
+namespace MovieMaker.LogFactory
+{
+    public enum LogType
+    {
+        DEBUG,
+        INFO,
+        Info = INFO,
+        Warn,
+        ERROR,
+        Error = ERROR,
+        FATAL
+    }
+
+    /// <summary>Writes each line, with its level, to the trace listeners.</summary>
+    public class Logger : ILog
+    {
+        public void Log(LogType type, string message)
+        {
+            Log(type, message, null);
+        }
+
+        public void Log(LogType type, string message, Exception ex)
+        {
+            Trace.WriteLine($"{DateTime.Now:HH:mm:ss.fff} [{type}] {message}{(ex == null ? "" : Environment.NewLine + ex)}");
+        }
+    }
+}
+
+namespace MovieMaker.LogFactory.ITF
+{
+    public interface ILog
+    {
+        void Log(LogType type, string message);
+
+        void Log(LogType type, string message, Exception ex);
+    }
+}
+
+namespace MovieMaker.DependencyInjection
+{
+    public static class ApplicationServiceExtensions
+    {
+        /// <summary>The service that the host registered in the container, or null.</summary>
+        public static T GetService<T>(this Application app)
+        {
+            return SimpleIoc.Default.IsRegistered<T>() ? SimpleIoc.Default.GetInstance<T>() : default(T);
+        }
+    }
+}
+
+namespace MVVMLight.Messaging
+{
+    /// <summary>The host's messenger, on which every module sends and registers.</summary>
+    public class Messenger : GalaSoft.MvvmLight.Messaging.Messenger
+    {
+        public static new Messenger Default { get; } = new Messenger();
+    }
+}
