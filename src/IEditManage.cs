@@ -1,8 +1,6 @@
 using GalaSoft.MvvmLight.Messaging;
-using MovieMaker.Messages;
 using MovieMaker.Models.Interfaces;
 using MovieMaker.Models.JsonModels;
-using MovieMaker.UICommon.Message;
 using System;
 
 namespace MovieMaker.PropertyEditModule

@@ -1,4 +1,3 @@
-using MovieMaker.Common.Models;
 using MovieMaker.Models.Interfaces;
 
 namespace MovieMaker.PropertyEditModule

@@ -1,7 +1,3 @@
-using MovieMaker.PropertyEditModule.DataService;
-using MovieMaker.PropertyEditModule.EditManager;
-using MovieMaker.PropertyEditModule.Events;
-using MovieMaker.PropertyEditModule.Primitives.Messages;
 
 namespace MovieMaker.PropertyEditModule.ViewModels
 {

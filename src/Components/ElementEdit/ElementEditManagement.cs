@@ -1,7 +1,6 @@
 using GalaSoft.MvvmLight.Messaging;
 using MovieMaker.Common.Utls;
 using MovieMaker.Controls;
-using MovieMaker.Messages;
 using MovieMaker.Models.Interfaces;
 using MovieMaker.Models.JsonModels;
 using MovieMaker.Models.Model.PropertyEditModel;

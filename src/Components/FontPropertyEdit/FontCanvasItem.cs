@@ -9,7 +9,7 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using static MovieMaker.Models.Model.EnumType;
+using MovieMaker.Models.Model.EnumType;
 
 namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
 {

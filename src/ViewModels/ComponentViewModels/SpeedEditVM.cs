@@ -1,7 +1,6 @@
 using MovieMaker.Infrastructure.Helpers;
 using MovieMaker.LogFactory.ITF;
 using MovieMaker.Models.Base;
-using MovieMaker.Models.DataContnet;
 using MovieMaker.Models.Interfaces;
 using MovieMaker.Models.JsonModels;
 using MovieMaker.Models.Model.PropertyEditModel;
