@@ -178,7 +178,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             // loading content never starts a save.
             this.SetProperty(ref _transitionMode, addTransitionContent.TransitionType, "TransitionMode");
             this.SetProperty(ref _duration, addTransitionContent.Duration, "Duration");
-            this.SetProperty(ref _name, addTransitionContent.RawModel.DisplayName, "InitialTransitionProperty");
+            this.SetProperty(ref _name, addTransitionContent.RawModel.DisplayName, "Name");
 
             //Store the original data.
             OriginalEditPropertiesModel = new TransitionPropertiesModel(_duration, _transitionMode, false);
