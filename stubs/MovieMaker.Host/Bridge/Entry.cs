@@ -1,7 +1,8 @@
 // Stand-in for the host's bridge (MovieMaker.Bridge.Entry): routes each request by its path to a
 // handler. The handlers registered here do the host's part in the plainest way: they keep the
-// module's callbacks, answer for a preview that is not rebuilt, and keep the project edits that
-// an editor would apply. A host, the example or a test, may put its own handler on a path.
+// module's callbacks, answer for a preview that is not rebuilt, and log and announce the project
+// edits that an editor would apply. A host, the example or a test, may put its own handler on a
+// path.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -20,12 +21,14 @@ namespace MovieMaker.Bridge
     {
         private readonly Dictionary<string, Func<RequestEntity, object>> _handlers = new Dictionary<string, Func<RequestEntity, object>>();
         private readonly Dictionary<string, Action<ModulesStatusEntity>> _statusEvents = new Dictionary<string, Action<ModulesStatusEntity>>();
-        private readonly Dictionary<string, object> _projectEdits = new Dictionary<string, object>();
 
         public static Entry Instance { get; } = new Entry();
 
         /// <summary>The preview's state; the preview itself is not rebuilt.</summary>
         public PlayStatus PreviewStatus { get; set; } = PlayStatus.stop;
+
+        /// <summary>Raised with each edit sent on a Project path.</summary>
+        public event Action<RequestEntity> ProjectEdited;
 
         /// <summary>The overlay callbacks that the module registered.</summary>
         public EditRegisterRequestEntity PreviewEdit { get; private set; }
@@ -41,7 +44,7 @@ namespace MovieMaker.Bridge
             Register("PreivewEdit.GetImageByPosition", r => WriteBlankImage((EditBackgroundEntity)r.Data));
             foreach (var path in new[] { "SetMedisSpeedReverse", "SetMediaPicBscEffect", "SetMediaPicRotation", "SetMedisBscAudio", "AnimationEdit", "TextEdit", "TransitionEdit", "AudioEdit" })
             {
-                Register("Project." + path, KeepProjectEdit);
+                Register("Project." + path, OnProjectEdit);
             }
         }
 
@@ -56,12 +59,6 @@ namespace MovieMaker.Bridge
             {
                 Data = _handlers.TryGetValue(request.Path, out var handler) ? handler(request) : null
             };
-        }
-
-        /// <summary>The last edit sent on a Project path, or null.</summary>
-        public object LastProjectEdit(string path)
-        {
-            return _projectEdits.TryGetValue(path, out var data) ? data : null;
         }
 
         /// <summary>The timeline selects the item and tells every module.</summary>
@@ -97,10 +94,11 @@ namespace MovieMaker.Bridge
             return null;
         }
 
-        private object KeepProjectEdit(RequestEntity request)
+        /// <summary>The editor's project is not rebuilt: the edit is logged and announced.</summary>
+        private object OnProjectEdit(RequestEntity request)
         {
-            _projectEdits[request.Path] = request.Data;
             Trace.TraceInformation($"{request.Path}: {request.Data}");
+            ProjectEdited?.Invoke(request);
             return null;
         }
     }

@@ -106,7 +106,7 @@ namespace MovieMaker.GAService.ITF
     }
 
     /// <summary>The usage analytics are not rebuilt: a record is only traced.</summary>
-    public class GAService : IGAService
+    public class GATraceService : IGAService
     {
         public void RecordBehavior(object behavior)
         {
