@@ -4,6 +4,7 @@ using System.IO;
 using MovieMaker.Models;
 using MovieMaker.Models.Interfaces;
 using MovieMaker.Models.JsonModels;
+using MovieMaker.Models.Model;
 using MovieMaker.Models.Model.EnumType;
 using MovieMaker.Models.PropertyEffects;
 using MovieMaker.UICommon.Helper;
@@ -27,6 +28,8 @@ namespace MovieMaker.Example
             // A caption added to the timeline gets its template as its own HTML files.
             FileHelper.CopyHtml(caption.RawModel, caption.ID);
 
+            var song = new MaterialModel { ID = "song", DisplayName = "Song", Category = "music", HasAudio = true };
+
             return new List<KeyValuePair<string, ITimeLineItem>>
             {
                 Item("Video with sound", TimeLineItemType.Media, 250, new AddClipContent
@@ -37,7 +40,12 @@ namespace MovieMaker.Example
                     Resource = "beach.mp4",
                     AttributeInfo = new EffectAttributeModel(),
                     RawModel = new MaterialModel { ID = "beach", DisplayName = "Beach", Category = "videos", HasAudio = true, Width = 1920, Height = 1080 },
-                    EffectIds = { new EffectModel { Title = "volume", In = "0", Out = "249", Property = { ["gain"] = "0.8" } } }
+                    EffectIds =
+                    {
+                        new EffectModel { Title = "volume", In = "0", Out = "249", Property = { ["gain"] = "0.8" }, RawModel = new MaterialModel { ID = "volume", DisplayName = "Volume" } },
+                        new EffectModel { Title = "warm", In = "0", Out = "249", RawModel = new MaterialModel { ID = "warm", DisplayName = "Warm", _Type = MaterialType.Filter } },
+                        new EffectModel { Title = "zoom", In = "0", Out = "249", RawModel = new MaterialModel { ID = "zoom", DisplayName = "Slow zoom", _Type = MaterialType.MotionFilter } }
+                    }
                 }),
                 Item("Picture", TimeLineItemType.Media, 125, new AddClipContent
                 {
@@ -49,8 +57,8 @@ namespace MovieMaker.Example
                 Item("Music", TimeLineItemType.Sound, 750, new AudioClipContent
                 {
                     ID = "music1",
-                    RawModel = new MaterialModel { ID = "song", DisplayName = "Song", Category = "music", HasAudio = true },
-                    ClipData = new AddClipContent { ID = "music1", In = "0", Out = "749" },
+                    RawModel = song,
+                    ClipData = new AddClipContent { ID = "music1", In = "0", Out = "749", RawModel = song },
                     Effects =
                     {
                         new EffectModel { Title = "volumefadein", In = "0", Out = "49" },
