@@ -25,7 +25,7 @@ namespace MovieMaker.Bridge
         public static Entry Instance { get; } = new Entry();
 
         /// <summary>The preview's state; the preview itself is not rebuilt.</summary>
-        public PlayStatus PreviewStatus { get; set; } = PlayStatus.stop;
+        public PlayStatus PreviewStatus { get; private set; } = PlayStatus.stop;
 
         /// <summary>Raised with each edit sent on a Project path.</summary>
         public event Action<RequestEntity> ProjectEdited;
