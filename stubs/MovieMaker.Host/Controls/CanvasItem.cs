@@ -1,5 +1,6 @@
 // Stand-in for the host's edit controls (MovieMaker.Controls.CanvasItem): an item on the preview's
-// edit canvas. A drag moves it, a drag with Ctrl held resizes it; each then reports completion.
+// edit canvas. A drag moves it, a drag with Ctrl held resizes it (an item that scales geometrically,
+// about its centre); each then reports completion.
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -128,7 +129,7 @@ namespace MovieMaker.Controls
             UpdateCompleted();
         }
 
-        /// <summary>Whether a resize keeps the item's proportions.</summary>
+        /// <summary>Whether a resize keeps the item's proportions and its centre.</summary>
         public virtual bool SupportGeometricScaling()
         {
             return false;
@@ -163,6 +164,11 @@ namespace MovieMaker.Controls
             {
                 Width = Math.Max(1, _startBounds.Width + delta.X);
                 Height = SupportGeometricScaling() ? Width * _startBounds.Height / _startBounds.Width : Math.Max(1, _startBounds.Height + delta.Y);
+                if (SupportGeometricScaling())
+                {
+                    Canvas.SetLeft(this, _startBounds.X + (_startBounds.Width - Width) / 2);
+                    Canvas.SetTop(this, _startBounds.Y + (_startBounds.Height - Height) / 2);
+                }
             }
             else
             {
