@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Windows;
 using System.Windows.Media;
@@ -231,19 +232,19 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             {
                 var fontLineSpacing = _TextModel.FontLineSpacing;
                 // NaN in the model stands for automatic line spacing and is shown as "auto". The
-                // setter turns "auto" back into NaN. Any other text must parse as a double, or
-                // double.Parse throws inside the setter.
+                // setter turns "auto" back into NaN. Any other text must parse as a double written
+                // with a dot, as the list's values are, or double.Parse throws inside the setter.
                 if (double.IsNaN(fontLineSpacing))
                 {
                     return "auto";
                 }
-                return fontLineSpacing.ToString();
+                return fontLineSpacing.ToString(CultureInfo.InvariantCulture);
             }
             set
             {
                 if (_EditManage != null)
                 {
-                    double lineSpacing = value == "auto" ? double.NaN : double.Parse(value);
+                    double lineSpacing = value == "auto" ? double.NaN : double.Parse(value, CultureInfo.InvariantCulture);
                     _TextModel.FontLineSpacing = lineSpacing;
                     _EditManage.SetProperty(_TextModel);
                     _isEditing = true;

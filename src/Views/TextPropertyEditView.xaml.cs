@@ -36,8 +36,8 @@ namespace MovieMaker.PropertyEditModule.Views
 
         private LogFactory.ITF.ILog m_logger;
         /// <summary>
-        /// The Replace message is registered with this view as recipient, so the view keeps
-        /// receiving it until it is unregistered.
+        /// The Replace message is registered with this view as recipient while the view is in the
+        /// tree, so a view that was replaced no longer saves its old view model.
         /// </summary>
         public TextPropertyEditView(TextPropertyEditVM textPropertyEditVM)
         {
@@ -48,7 +48,8 @@ namespace MovieMaker.PropertyEditModule.Views
             txtFontContent.LostKeyboardFocus += this.TxtFontContent_LostKeyboardFocus;
             txtFontContent.GotKeyboardFocus += this.TxtFontContent_GotKeyboardFocus;
             //保存文字的Replace方法
-            Messenger.Default.Register<string>(this, MessageTokenType.PropertyTextReplace, SaveTextPropertyEdit);
+            this.Loaded += (sender, e) => Messenger.Default.Register<string>(this, MessageTokenType.PropertyTextReplace, SaveTextPropertyEdit);
+            this.Unloaded += (sender, e) => Messenger.Default.Unregister<string>(this);
         }
 
         private void SaveTextPropertyEdit(string msg)

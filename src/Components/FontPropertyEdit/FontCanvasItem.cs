@@ -336,12 +336,12 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                 _TextRichTextBox.UpdateWidth();
                 double tcWidth = _TextRichTextBox.Width;
 
-                // If the inner width was not set yet, the element takes the new width as is.
+                // If the inner box was not laid out yet, the element takes the new width as is.
                 // Otherwise only the change, scaled to the element's size, is applied, taking
                 // rotation into account. For example, going from 100 to 130 at scale 2 adds 60.
-                if (double.IsNaN(originalWidth))
+                if (double.IsNaN(originalWidth) || originalWidth == 0)
                 {
-                    //从模板文件中加载的控件ActualWidth=NaN
+                    // An item loaded from a template and not laid out yet has an ActualWidth of 0.
                     this.Width = tcWidth;
                 }
                 else

@@ -179,8 +179,8 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
 
                     this.SetZIndex(this.startZIndex);
                     // Reselection is done by the old index, so it may land on a different item if
-                    // the new list has a different length.
-                    CanvasItem selectItem = diagramCanvas.Children[selectedItemIndex] as CanvasItem;
+                    // the new list has a different length; past the end it takes the last item.
+                    CanvasItem selectItem = diagramCanvas.Children[Math.Min(selectedItemIndex, diagramCanvas.Children.Count - 1)] as CanvasItem;
                     if (selectItem != null)
                     {
                         diagramCanvas.SelectedItem = selectItem;
@@ -275,12 +275,12 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
         {
             TextPropertyModel textPropertyModel = new TextPropertyModel();
             var fontFamilyValue = this.SelectItem?.GetPropertyValue(FontProperty.FontFamily);
-            // When nothing is selected the font family defaults to Arial, and the font size to an
-            // empty string.
-            textPropertyModel.FontFamily = (fontFamilyValue ?? "Arial").ToString();
+            // When nothing is selected, or the selection mixes values, the font family defaults to
+            // Arial, and the font size to an empty string.
+            textPropertyModel.FontFamily = this.GetProperty<object>(fontFamilyValue, "Arial").ToString();
 
             var fontSizeValue = this.SelectItem?.GetPropertyValue(FontProperty.FontSize);
-            textPropertyModel.FontSize = this.GetProperty(fontSizeValue?.ToString(), "");
+            textPropertyModel.FontSize = this.GetProperty<object>(fontSizeValue, "").ToString();
 
             var fontLineHeightValue = this.SelectItem?.GetPropertyValue(FontProperty.FontLineSpacing);
             textPropertyModel.FontLineSpacing = this.GetProperty(fontLineHeightValue, double.NaN);
@@ -330,7 +330,8 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                 {
                     this.SelectItem?.SetPropertyValue(FontProperty.FontSize, propertyModel.FontSize);
                 }
-                if (propertyModel.FontLineSpacing != lastPropertyModel.FontLineSpacing)
+                // Equals, so that NaN (automatic) counts as equal to NaN.
+                if (!propertyModel.FontLineSpacing.Equals(lastPropertyModel.FontLineSpacing))
                 {
                     this.SelectItem?.SetPropertyValue(FontProperty.FontLineSpacing, propertyModel.FontLineSpacing);
                 }

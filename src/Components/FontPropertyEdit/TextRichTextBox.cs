@@ -115,18 +115,25 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
             this.Document.PagePadding = new Thickness(0);
 
             this.Loaded += TextRichTextBox_Loaded;
+            this.Unloaded += TextRichTextBox_Unloaded;
 
             this.CommandBindings.Add(CommandBinding);
         }
 
         private void TextRichTextBox_Loaded(object sender, RoutedEventArgs e)
         {
-            // The saved XAML is reloaded on every Loaded event, so an edit made while loaded but
-            // not yet written back through XamlContent is replaced when the control is loaded
-            // again.
+            // The saved XAML is reloaded on every Loaded event; Unloaded keeps it up to date, so
+            // an edit made while loaded is still there when the control is loaded again.
             Document.LoadXaml(_SectionXaml);
             //重新计算一下行高
             SetLineHeight(LineSpace);
+        }
+
+        private void TextRichTextBox_Unloaded(object sender, RoutedEventArgs e)
+        {
+            // The live text is kept for the next Loaded, and for the reads made while unloaded.
+            _SectionXaml = Document.GetXaml();
+            _CacheRichTextBox.Document.LoadXaml(_SectionXaml);
         }
 
         /// <summary>
@@ -140,7 +147,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
             // example a list or table, or when the document has no blocks.
             if (this.Document.Blocks.FirstBlock is Paragraph paraStart)
             {
-                this.Selection.Select(paraStart.ContentStart, paraStart.ContentEnd);
+                this.Selection.Select(paraStart.ContentStart, this.Document.ContentEnd);
                 // Backspace runs as an editing command instead of a direct delete so it goes
                 // through the box's own editing path, which also records undo.
                 EditingCommands.Backspace.Execute(null, this);
@@ -176,9 +183,11 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
         public bool SetPropertyValue(FontProperty fontProperty, object value)
         {
             // Each styling property is applied to the selection first; when the selection is
-            // empty, meaning just a caret, it is applied to the whole document instead.
-            var selection = this.Selection;
-            var textRange = new TextRange(this.Document.ContentStart, this.Document.ContentEnd);
+            // empty, meaning just a caret, it is applied to the whole document instead. While
+            // unloaded, both are the cache box's, which the reads and the Loaded handler use.
+            var selection = this.IsLoaded ? this.Selection : _CacheRichTextBox.Selection;
+            var document = this.IsLoaded ? this.Document : _CacheRichTextBox.Document;
+            var textRange = new TextRange(document.ContentStart, document.ContentEnd);
             // The return value tells the caller whether the text size may have changed and the box
             // should be resized. Alignment and colour changes return false.
             bool sizeStatus = true;
@@ -208,7 +217,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                         // like 12.5 skips this step.
                         if (int.TryParse(value.ToString(), out int fontsize))
                         {
-                            foreach (Block block in this.Document.Blocks)
+                            foreach (Block block in document.Blocks)
                             {
                                 if (block is Paragraph)
                                     TextElement.SetFontSize(block, fontsize);
@@ -271,6 +280,8 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                 default:
                     break;
             }
+            if (!this.IsLoaded)
+                _SectionXaml = document.GetXaml();
             return sizeStatus;
         }
 
