@@ -197,8 +197,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             SetProperty(ref _scale, Math.Max(_scaleX, _scaleY) * 100, nameof(Scale));
             _transformX = vm.Transform_X;
             _transformY = vm.Transform_Y;
-            // Only one turn is taken off, so 400 becomes 40 but 800 stays at 440.
-            if (vm.Rotate > RotateMax)
+            // Whole turns are taken off, so 400 becomes 40 and 800 becomes 80.
+            while (vm.Rotate > RotateMax)
             {
                 vm.Rotate -= RotateMax;
             }
@@ -211,8 +211,6 @@ namespace MovieMaker.PropertyEditModule.ViewModels
 
         private void UpdateEdit()
         {
-            // Alpha is not copied into this model, so it keeps the model's default rather than
-            // _alpha.
             ResizeEditPropertiesModel model = new ResizeEditPropertiesModel();
             model.Flip_H = _flipH;
             model.Flip_V = _flipV;
@@ -221,6 +219,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             model.Transform_X = _transformX;
             model.Transform_Y = _transformY;
             model.Rotate = _rotate;
+            model.Alpha = _alpha;
             _EditManage.SetProperty(model);
             SaveProperty();
         }

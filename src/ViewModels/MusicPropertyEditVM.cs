@@ -6,6 +6,7 @@ using MovieMaker.Models.Model.EnumType;
 using MovieMaker.Models.Model.PropertyEditModel;
 using MovieMaker.PropertyEditModule.Views;
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
 using MVVMLight.Messaging;
@@ -148,6 +149,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             // Fields are set directly so the fade setters do not each cut the other fade or save.
             SetProperty(ref _fadeIn, 0, "FadeIn");
             SetProperty(ref _volume, 100, "Volume");
+            SetProperty(ref _VolumeEnable, true, nameof(VolumeEnable));
             SetProperty(ref _fadeOut, 0, "FadeOut");
             PropertyEditSave();
         }
@@ -158,6 +160,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             // Clip length in whole seconds: In 0 and Out 249 give 250 frames, which is 10 seconds.
             // Both fade maxima share this value.
             _fadeOutMax = _fadeInMax = (int)Math.Floor((double.Parse(_audioClipData.ClipData.Out) - double.Parse(_audioClipData.ClipData.In) + 1) / 25);
+            OnPropertyChanged(nameof(FadeInMax));
+            OnPropertyChanged(nameof(FadeOutMax));
 
             var fadeIn = _audioClipData.Effects.FirstOrDefault(a => a.Title.Equals("volumefadein", StringComparison.OrdinalIgnoreCase));
             int fadeInFrame = 0;
@@ -183,9 +187,10 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                 // When no volume effect exists the gain is "1", which shows as 100 percent.
                 gain = volume.Property["gain"].ToString();
             }
-            var i = double.Parse(gain);
-            // The cast cuts off the fraction, so a gain of 0.555 shows as 55.
-            SetProperty(ref _volume, (int)(double.Parse(gain) * 100), nameof(Volume));
+            var i = double.Parse(gain, CultureInfo.InvariantCulture);
+            // The gain is written with a dot. The cast cuts off the fraction, so a gain of 0.555
+            // shows as 55; decimal keeps 0.29 at 29.
+            SetProperty(ref _volume, (int)(decimal.Parse(gain, CultureInfo.InvariantCulture) * 100), nameof(Volume));
             SetProperty(ref _VolumeEnable, Volume != 0, nameof(VolumeEnable));
 
             // The original model keeps the exact frame counts and gain text, while the new one in
@@ -203,8 +208,9 @@ namespace MovieMaker.PropertyEditModule.ViewModels
         internal override void SaveProperties()
         {
             // Seconds go back to frames at 25 per second, and volume becomes a factor such as
-            // "0.5". A fade that was not a whole number of seconds comes back shorter.
-            NewEditPropertiesModel = new AudioEditPropertiesModel((int)(FadeIn * 25), (int)(FadeOut * 25), (Volume / (double)100).ToString())
+            // "0.5", with a dot whatever the culture. A fade that was not a whole number of seconds
+            // comes back shorter.
+            NewEditPropertiesModel = new AudioEditPropertiesModel((int)(FadeIn * 25), (int)(FadeOut * 25), (Volume / (double)100).ToString(CultureInfo.InvariantCulture))
             {
                 TimeLineItem = LineItem
             };

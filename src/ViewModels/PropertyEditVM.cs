@@ -194,6 +194,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
 
         protected override void Dispose(bool disposing)
         {
+            ApiClient.RemoveStatusEvent();
             CurrentEdit?.Dispose();
             CurrentEdit = null;
             base.Dispose(disposing);

@@ -171,8 +171,7 @@ namespace MovieMaker.PropertyEditModule.Components.ElementEdit
         }
 
         /// <summary>
-        /// Reads the current layout back from the item, so the item must already be built. Alpha is
-        /// not copied and keeps its default.
+        /// Reads the current layout and opacity back from the item, so the item must already be built.
         /// </summary>
         public override object GetProperty()
         {
@@ -184,7 +183,8 @@ namespace MovieMaker.PropertyEditModule.Components.ElementEdit
                 Scale_Y = elementCanvasItem.ScaleY,
                 Transform_X = elementCanvasItem.TransformX,
                 Transform_Y = elementCanvasItem.TransformY,
-                Rotate = elementCanvasItem.Rotate
+                Rotate = elementCanvasItem.Rotate,
+                Alpha = elementCanvasItem.Opacity
             };
         }
 

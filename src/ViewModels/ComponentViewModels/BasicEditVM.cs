@@ -307,10 +307,6 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             SetProperty(ref _contrast, addClipContent.AttributeInfo.Contrast, nameof(Contrast));
             SetProperty(ref _saturation, addClipContent.AttributeInfo.Saturation, nameof(Saturation));
             SetProperty(ref _brightness, addClipContent.AttributeInfo.Brightness, nameof(Brightness));
-            // Stored LUT names that are not found in the list fall back to the none item.
-            SetProperty(ref _LUTItem, LUTS.FirstOrDefault(t => t.Label == addClipContent.AttributeInfo.LUT3D) ?? _noneLUT,
-                nameof(LUTItem));
-
             SetProperty(ref _effectFilter,
                 _addClipContent.EffectIds.FirstOrDefault(t => t.RawModel._Type == MaterialType.Filter)?.RawModel,
                 nameof(EffectFilter));
@@ -336,6 +332,10 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
                     }
                 }
             }
+            // Stored LUT names that are not found in the list fall back to the none item. The lookup
+            // comes after the merge, so a clip's own LUT file is found.
+            SetProperty(ref _LUTItem, LUTS.FirstOrDefault(t => t.Label == addClipContent.AttributeInfo.LUT3D) ?? _noneLUT,
+                nameof(LUTItem));
             IsPicture = _addClipContent.RawModel.Category.Equals("pictures", StringComparison.InvariantCultureIgnoreCase);
             if (IsPicture)
             {
@@ -517,7 +517,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             };
             if (IsPicture)
             {
-                (NewEditPropertiesModel as MedisBasicEditPropertiesModel).Frames =(int)(Duration* 25d);
+                // Decimal, so that 4.6 seconds gives 115 frames and not 114.
+                (NewEditPropertiesModel as MedisBasicEditPropertiesModel).Frames =(int)((decimal)Duration* 25);
             }
             base.SaveProperties();
             // The dirty flag is cleared only after the base save has run.

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
 using MovieMaker.Models.Base;
@@ -206,6 +207,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
         {
             SetProperty(ref _fadeIn, 0, nameof(FadeIn));
             SetProperty(ref _volume, 100, nameof(Volume));
+            SetProperty(ref _VolumeEnable, true, nameof(VolumeEnable));
             SetProperty(ref _fadeOut, 0, nameof(FadeOut));
             PropertyEditSave();
         }
@@ -249,9 +251,10 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
                 {
                     volumeValue = volume.Property["gain"].ToString();
                 }
-                // Gain is a factor. For example, a gain of "0.5" becomes volume 50, and a missing
-                // volume effect defaults to "1", which is 100.
-                SetProperty(ref _volume, (int)(double.Parse(volumeValue) * 100), nameof(Volume));
+                // Gain is a factor written with a dot. For example, a gain of "0.5" becomes volume
+                // 50, and a missing volume effect defaults to "1", which is 100. Decimal, so that
+                // "0.29" gives 29 and not 28.
+                SetProperty(ref _volume, (int)(decimal.Parse(volumeValue, CultureInfo.InvariantCulture) * 100), nameof(Volume));
                 SetProperty(ref _VolumeEnable, Volume != 0, nameof(VolumeEnable));
             }
             // Both fade limits are the clip length in whole seconds. For example, In 0 and Out 249
@@ -276,8 +279,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
         internal override void SaveProperties()
         {
             // Seconds go back to frames and percent back to a gain factor. For example, fade-in 2
-            // becomes 50 frames, and volume 50 becomes "0.5".
-            NewEditPropertiesModel = new AudioEditPropertiesModel((int)(FadeIn * 25d), (int)(FadeOut * 25d), (Volume / 100.0).ToString()) { TimeLineItem = LineItem };
+            // becomes 50 frames, and volume 50 becomes "0.5", with a dot whatever the culture.
+            NewEditPropertiesModel = new AudioEditPropertiesModel((int)(FadeIn * 25d), (int)(FadeOut * 25d), (Volume / 100.0).ToString(CultureInfo.InvariantCulture)) { TimeLineItem = LineItem };
 
             base.SaveProperties();
         }

@@ -38,8 +38,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
         public int MinSpeed => 0;
 
         /// <summary>
-        /// Changing the index saves immediately; _isEditing is never set in this class, so
-        /// IsEditing always reports false.
+        /// Changing the index saves immediately.
         /// </summary>
         public int SpeedIndex
         {
@@ -128,9 +127,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             SetProperty(ref _isReverse, SpeedUtil.GetIsReverse(addClipContent.Resource), nameof(IsReverse));
             SetProperty(ref _duration, TimeConverter.ConvertToString(this.LineItem.Duration), nameof(Duration));
             this.WriterLog($"Video Speed Frames:{Frames},duration:{this.LineItem.Duration}");
-            // If the stored speed is not exactly one of the ticks, IndexOf returns -1, and the
-            // index lookup in SaveProperties would then throw.
-            SetProperty<int>(ref _speedIndex, this.SpeedTicks.IndexOf(speedValue), "SpeedIndex");
+            // A stored speed that is not exactly one of the ticks takes the nearest tick.
+            SetProperty<int>(ref _speedIndex, this.SpeedTicks.IndexOf(this.SpeedTicks.OrderBy(t => Math.Abs(t - speedValue)).First()), "SpeedIndex");
             SetProperty(ref _realSpeedValue, speedValue, nameof(RealSpeedValue));
             this.RealSpeed = this.SpeedIndex;
 
@@ -145,9 +143,11 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             // Keeps the original IsAudio flag, which this panel never changes.
             this.NewEditPropertiesModel = new SpeedEditPropertiesModel(this.SpeedTicks[this.SpeedIndex], this.IsReverse, (this.OriginalEditPropertiesModel as SpeedEditPropertiesModel).IsAudio) { TimeLineItem = this.LineItem };
             base.SaveProperties();
+            _isEditing = false;
         }
         internal override void PropertyEditSave()
         {
+            _isEditing = true;
             if (_propertyEditSaveAction != null)
             {
                 this._propertyEditSaveAction();
