@@ -79,7 +79,7 @@ namespace MovieMaker.PropertyEditModule
         {
             // An empty string is sent because only the token matters; listeners on
             // EventCenterRaise rebuild the selection edit.
-            MVVMLight.Messaging.Messenger.Default.Send<string>(string.Empty, Models.Model.EnumType.MessageTokenType.EventCenterRaise);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Send<string>(string.Empty, Models.Model.EnumType.MessageTokenType.EventCenterRaise);
         }
 
         /// <summary>

@@ -7,7 +7,7 @@ using MovieMaker.LogFactory.ITF;
 using MovieMaker.Models.Model;
 using System.Windows.Threading;
 using MovieMaker.Models.Model.PropertyEditModel;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using MovieMaker.PropertyEditModule.ViewModels;
 using MovieMaker.DependencyInjection;
 

@@ -1,4 +1,4 @@
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using MovieMaker.Models.Interfaces;
 using MovieMaker.Models.Model;
 using MovieMaker.Models.Model.EnumType;

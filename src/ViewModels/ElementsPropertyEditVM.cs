@@ -8,7 +8,7 @@ using MovieMaker.PropertyEditModule.Views;
 using System;
 using System.Linq;
 using System.Windows.Input;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using MovieMaker.Models.Model;
 
 namespace MovieMaker.PropertyEditModule.ViewModels

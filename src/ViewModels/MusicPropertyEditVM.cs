@@ -9,7 +9,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Input;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace MovieMaker.PropertyEditModule.ViewModels
 {

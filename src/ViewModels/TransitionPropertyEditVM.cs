@@ -10,7 +10,7 @@ using MovieMaker.PropertyEditModule.Views;
 using MovieMaker.UICommon.EnumType;
 using System.Windows.Input;
 using MovieMaker.LogFactory.ITF;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace MovieMaker.PropertyEditModule.ViewModels
 {

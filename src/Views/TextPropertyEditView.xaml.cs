@@ -1,5 +1,5 @@
 using MovieMaker.LogFactory;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using MovieMaker.Models.Model;
 using MovieMaker.Models.Model.EnumType;
 using MovieMaker.PropertyEditModule.ViewModels;

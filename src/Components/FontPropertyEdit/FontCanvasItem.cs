@@ -4,7 +4,7 @@ using MovieMaker.LogFactory;
 using MovieMaker.LogFactory.ITF;
 using MovieMaker.Models.Model;
 using MovieMaker.PropertyEditModule.Primitives.LayoutConverter;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -15,7 +15,7 @@ using MovieMaker.Models.Interfaces;
 using MovieMaker.Models.PropertyEffects;
 using MovieMaker.PropertyEditModule.Views.ComponentViews;
 using MovieMaker.UICommon.EnumType;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
 {

@@ -8,7 +8,7 @@ using MovieMaker.Models.Model;
 using MovieMaker.Models.Model.PropertyEditModel;
 using MovieMaker.Models;
 using MovieMaker.Models.Interfaces;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 using MovieMaker.UICommon.EnumType;
 using MovieMaker.PropertyEditModule.Views.ComponentViews;
 

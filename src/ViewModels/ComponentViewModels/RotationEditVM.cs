@@ -8,7 +8,7 @@ using MovieMaker.Models.PropertyEffects;
 using MovieMaker.PropertyEditModule.Views.ComponentViews;
 using System;
 using System.Windows.Input;
-using MvvmMessenger = MVVMLight.Messaging.Messenger;
+using MvvmMessenger = GalaSoft.MvvmLight.Messaging.Messenger;
 
 namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
 {

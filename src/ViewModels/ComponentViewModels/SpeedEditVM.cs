@@ -10,7 +10,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Input;
-using MvvmMessenger = MVVMLight.Messaging.Messenger;
+using MvvmMessenger = GalaSoft.MvvmLight.Messaging.Messenger;
 
 namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
 {

@@ -22,7 +22,7 @@ using MovieMaker.Models.OperationFlow;
 using MovieMaker.Models.PropertyEffects;
 using MovieMaker.UICommon.EnumType;
 using MovieMaker.UICommon.Unitity.Speed;
-using MVVMLight.Messaging;
+using GalaSoft.MvvmLight.Messaging;
 
 namespace MovieMaker.Bridge
 {

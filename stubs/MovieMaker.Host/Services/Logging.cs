@@ -1,5 +1,5 @@
-// Stand-in for the host's logging, container and messenger (MovieMaker.LogFactory,
-// MovieMaker.DependencyInjection, MVVMLight.Messaging).
+// Stand-in for the host's logging and container (MovieMaker.LogFactory,
+// MovieMaker.DependencyInjection).
 using System;
 using System.Diagnostics;
 using System.Windows;
@@ -53,14 +53,5 @@ namespace MovieMaker.DependencyInjection
         {
             return SimpleIoc.Default.IsRegistered<T>() ? SimpleIoc.Default.GetInstance<T>() : default(T);
         }
-    }
-}
-
-namespace MVVMLight.Messaging
-{
-    /// <summary>The host's messenger, on which every module sends and registers.</summary>
-    public class Messenger : GalaSoft.MvvmLight.Messaging.Messenger
-    {
-        public static new Messenger Default { get; } = new Messenger();
     }
 }
