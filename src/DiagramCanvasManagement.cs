@@ -23,7 +23,7 @@ namespace MovieMaker.PropertyEditModule
         private ILog _Logger;
         private List<DiagramEditBase> _EditManagementList;
         private DiagramCanvas _DiagramCanvas;
-        private DiagramCanvas _VirualDiagramCanvas;
+        private DiagramCanvas _VirtualDiagramCanvas;
 
         /// <summary>
         /// 实际编辑预览
@@ -33,7 +33,7 @@ namespace MovieMaker.PropertyEditModule
         /// <summary>
         /// 仅仅用于创建编辑界面
         /// </summary>
-        public object VirualEditElement => _VirualDiagramCanvas;
+        public object VirualEditElement => _VirtualDiagramCanvas;
 
         public DiagramCanvasManagement()
         {
@@ -48,7 +48,7 @@ namespace MovieMaker.PropertyEditModule
                 Background = Brushes.Transparent
             };
 
-            _VirualDiagramCanvas = new DiagramCanvas()
+            _VirtualDiagramCanvas = new DiagramCanvas()
             {
                 ClipToBounds = true,
                 SnapsToDevicePixels = true
@@ -95,9 +95,9 @@ namespace MovieMaker.PropertyEditModule
 
             // The hidden canvas's selected item is disposed here, while on the visible canvas the
             // items are released through their edit managers.
-            _VirualDiagramCanvas.SelectedItem?.Dispose();
-            _VirualDiagramCanvas.SelectedItem = null;
-            _VirualDiagramCanvas.ClearAll();
+            _VirtualDiagramCanvas.SelectedItem?.Dispose();
+            _VirtualDiagramCanvas.SelectedItem = null;
+            _VirtualDiagramCanvas.ClearAll();
         }
 
         /// <summary>
@@ -227,8 +227,8 @@ namespace MovieMaker.PropertyEditModule
         {
             // The hidden canvas holds one text edit at a time; earlier content is dropped each
             // call.
-            _VirualDiagramCanvas.Children.Clear();
-            _VirualDiagramCanvas.SelectedItem = null;
+            _VirtualDiagramCanvas.Children.Clear();
+            _VirtualDiagramCanvas.SelectedItem = null;
 
             TextEditManagement editManagement = null;
             if (timeLineItem.TimeLineItemType == TimeLineItemType.TextResoure)
@@ -237,8 +237,8 @@ namespace MovieMaker.PropertyEditModule
                 if (editManagement.CanvasItems.Count > 0)
                 {
                     var selectionItem = editManagement.CanvasItems.FirstOrDefault();
-                    _VirualDiagramCanvas.AddRange(editManagement.CanvasItems);
-                    _VirualDiagramCanvas.SelectedItem = selectionItem;
+                    _VirtualDiagramCanvas.AddRange(editManagement.CanvasItems);
+                    _VirtualDiagramCanvas.SelectedItem = selectionItem;
                     // Applying the template makes the item's visual parts exist before the manager
                     // binds to it, since the hidden canvas is never shown.
                     selectionItem.ApplyTemplate();
@@ -249,7 +249,7 @@ namespace MovieMaker.PropertyEditModule
                     _Logger.Log(LogType.ERROR, $"create text edit mange fail. item count:{editManagement.CanvasItems.Count}");
                 }
 
-                _VirualDiagramCanvas.UpdateItemLayOut();
+                _VirtualDiagramCanvas.UpdateItemLayOut();
             }
             return editManagement;
         }
@@ -290,7 +290,7 @@ namespace MovieMaker.PropertyEditModule
         public void SetBounds(int width, int height)
         {
             _DiagramCanvas?.SetBounds(width, height);
-            _VirualDiagramCanvas?.SetBounds(width, height);
+            _VirtualDiagramCanvas?.SetBounds(width, height);
         }
 
         /// <summary>

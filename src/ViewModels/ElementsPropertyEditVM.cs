@@ -36,7 +36,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
         private double _transformY;
         private double _alpha = 1;
         private IEditManage _EditManage;
-        private ResizeEditPropertiesModel orginResizeModel;
+        private ResizeEditPropertiesModel originResizeModel;
         #endregion
         internal ElementsPropertyEditVM(IEditManage editManagement, ITimeLineItem timeLineItem, ILog logger) :base(timeLineItem,logger)
         {
@@ -45,8 +45,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             ResetCommand = new CommandBase(DoReset, CanReset);
             // The starting values come from the edit manager before the handlers are attached, so
             // setting them here sends nothing back.
-            orginResizeModel = _EditManage.GetProperty() as ResizeEditPropertiesModel;
-            InitProperty(orginResizeModel);
+            originResizeModel = _EditManage.GetProperty() as ResizeEditPropertiesModel;
+            InitProperty(originResizeModel);
             _EditManage.ChangedCompleted += UpdateCompleted;
             // A property change sent under this token is both shown in the panel and pushed to the
             // edit manager.

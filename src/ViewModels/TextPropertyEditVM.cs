@@ -162,11 +162,11 @@ namespace MovieMaker.PropertyEditModule.ViewModels
         {
             get
             {
-                var backgournd = _TextModel?.Background?.ToString().ToLower();
-                var index = BackgroundList.FindIndex(t => t.SelectedValue == backgournd);
+                var background = _TextModel?.Background?.ToString().ToLower();
+                var index = BackgroundList.FindIndex(t => t.SelectedValue == background);
 
                 // A background that is not in the palette, including a transparent one, falls back
-                // to the last entry, which is the transparent item added in InitiData.
+                // to the last entry, which is the transparent item added in InitData.
                 if (index < 0)
                 {
                     index = BackgroundList.Count - 1;
@@ -327,8 +327,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels
 
         #region Private fields
         /// <summary>
-        /// These arrays feed the size, line spacing and letter spacing combo boxes in InitiData.
-        /// They must be set up before the constructor calls InitiData, which field initialisers
+        /// These arrays feed the size, line spacing and letter spacing combo boxes in InitData.
+        /// They must be set up before the constructor calls InitData, which field initialisers
         /// make sure of.
         /// </summary>
         int[] _Size_comboBoxEditData = new[] { 8, 10, 12, 14, 16, 18, 20, 22, 24, 28, 32, 36, 40, 44, 48, 56, 62, 64, 68, 72, 80 };
@@ -350,8 +350,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels
         TextPropertyEditVM(ITimeLineItem timeLineItem, MovieMaker.LogFactory.ITF.ILog logger)
             : base(timeLineItem, logger)
         {
-            InitiData();
-            InitiCommand();
+            InitData();
+            InitCommand();
         }
 
         public TextPropertyEditVM(IEditManage fontManagement, ITimeLineItem timeLineItem, MovieMaker.LogFactory.ITF.ILog logger)
@@ -457,7 +457,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
 
 
         #region Internal and Private methods
-        void InitiData()
+        void InitData()
         {
             try
             {
@@ -552,7 +552,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             }
 
         }
-        void InitiCommand()
+        void InitCommand()
         {
             ReSetCommand = new CommandBase(ReSetCommandExecute);
         }

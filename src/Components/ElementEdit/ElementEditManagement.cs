@@ -58,7 +58,7 @@ namespace MovieMaker.PropertyEditModule.Components.ElementEdit
         {
             // Builds a fresh item on every call; if the content is not an AddClipContent the
             // previous item, possibly null, is returned inside the list.
-            this.InitElmentCanvasItem(contentBase);
+            this.InitElementCanvasItem(contentBase);
             return new List<CanvasItem>() { elementCanvasItem };
         }
 
@@ -92,7 +92,7 @@ namespace MovieMaker.PropertyEditModule.Components.ElementEdit
         #endregion
         #region 私有方法
 
-        private void InitElmentCanvasItem(ContentBase contentBase)
+        private void InitElementCanvasItem(ContentBase contentBase)
         {
 
             AddClipContent contentClip = contentBase as AddClipContent;

@@ -51,7 +51,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
         /// <summary>
         /// 输出到Html页面的宽
         /// </summary>
-        public double HtmlWidht
+        public double HtmlWidth
         {
             get { return htmlWidth; }
         }
@@ -131,7 +131,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
             this.Rotate = rotate;
             // The element takes the HTML size directly, in the same units as the stored htmlWidth
             // and htmlHeight.
-            this.Width = this.HtmlWidht;
+            this.Width = this.HtmlWidth;
             this.Height = this.HtmlHeight;
         }
 
@@ -556,10 +556,10 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                     var displaySize = new Size(this.Width, this.Height);
                     // The displayed size is turned back into base HTML units relative to the
                     // canvas, which is the inverse of ConverterToDisplay in UpdateLayoutLocation.
-                    var reulst = _MetaEditRatioConverter.ConverterToBasicSize(canvasSize, displaySize);
+                    var result = _MetaEditRatioConverter.ConverterToBasicSize(canvasSize, displaySize);
 
-                    this.htmlWidth = reulst.Width;
-                    this.htmlHeight = reulst.Height;
+                    this.htmlWidth = result.Width;
+                    this.htmlHeight = result.Height;
                 }
 
                 base.OnSizeCompleted();

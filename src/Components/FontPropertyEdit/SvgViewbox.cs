@@ -60,15 +60,15 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
 
         internal void CreateRectangle(double left, double top, double width, double height, double pen, Brush strokeBrush, Brush fillBrush)
         {
-            Rectangle retangle = new Rectangle();
-            Canvas.SetLeft(retangle, left);
-            Canvas.SetTop(retangle, top);
-            retangle.Width = width;
-            retangle.Height = height;
-            retangle.StrokeThickness = pen / 2D;
-            retangle.Stroke = strokeBrush;
-            retangle.Fill = fillBrush;
-            this.canvas.Children.Add(retangle);
+            Rectangle rectangle = new Rectangle();
+            Canvas.SetLeft(rectangle, left);
+            Canvas.SetTop(rectangle, top);
+            rectangle.Width = width;
+            rectangle.Height = height;
+            rectangle.StrokeThickness = pen / 2D;
+            rectangle.Stroke = strokeBrush;
+            rectangle.Fill = fillBrush;
+            this.canvas.Children.Add(rectangle);
         }
     }
 }

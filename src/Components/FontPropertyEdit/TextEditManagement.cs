@@ -136,7 +136,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
             {
                 // The begin callback runs before everything else, and the end callback always runs
                 // in the finally block, even after an early return or an exception.
-                this._ResetBeiginAction?.Invoke();
+                this._ResetBeginAction?.Invoke();
                 if (this.CurrentClipContent != null)
                 {
                     var lastItem = this.canvasItemList.FirstOrDefault();
@@ -225,7 +225,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
             return editItemCollect.ToList<CanvasItem>();
         }
 
-        private Action _ResetBeiginAction;
+        private Action _ResetBeginAction;
         private Action _ResetEndAction;
         /// <summary>
         /// The items held here are disposed along with the manager, and their handlers are detached
@@ -251,7 +251,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                     this.selectionItem = null;
                 }
 
-                this._ResetBeiginAction = null;
+                this._ResetBeginAction = null;
                 this._ResetEndAction = null;
             }
             base.Dispose(dispose);
@@ -367,7 +367,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
 
         public override void SetResetEvent(Action resetBegin, Action resetEnd)
         {
-            this._ResetBeiginAction = resetBegin;
+            this._ResetBeginAction = resetBegin;
             this._ResetEndAction = resetEnd;
         }
 

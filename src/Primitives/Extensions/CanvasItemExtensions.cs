@@ -57,7 +57,7 @@ namespace MovieMaker.PropertyEditModule.Primitives.Extensions
             model.ID = fontItem.HtmlID;
             model.Left = fontItem.HtmlLeftPercent;
             model.Top = fontItem.HtmlTopPercent;
-            model.Width = fontItem.HtmlWidht;
+            model.Width = fontItem.HtmlWidth;
             model.Height = fontItem.HtmlHeight;
             model.Rotate = fontItem.Rotate;
             model.X = p.X;

@@ -264,7 +264,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
                   {
                       if (t)
                       {
-                          RefershDuration();
+                          RefreshDuration();
                       }
                   });
             }
@@ -348,7 +348,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
                 DurationMax = Math.Round(TimeSpan.FromSeconds(maxTime / 25d).TotalSeconds, 1);
             }
             // Snapshot of the loaded values, used as the baseline for the saved change. It must be
-            // built before RefershDuration, which writes Frames into it.
+            // built before RefreshDuration, which writes Frames into it.
             OriginalEditPropertiesModel = new MedisBasicEditPropertiesModel()
             {
                 Contrast = _contrast,
@@ -359,7 +359,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
                 MotionMaterialModel = _motionFilter,
                 IsPicture = IsPicture
             };
-            RefershDuration();
+            RefreshDuration();
         }
 
         private void InitialLUT()
@@ -375,7 +375,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             _LUTItem = _noneLUT;
         }
 
-        private void RefershDuration()
+        private void RefreshDuration()
         {
             if (IsPicture)
             {
