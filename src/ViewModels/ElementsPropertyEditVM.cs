@@ -191,21 +191,21 @@ namespace MovieMaker.PropertyEditModule.ViewModels
         /// </summary>
         private void UpdateCompleted(object sender, EventArgs e)
         {
-            var vm = _EditManage.GetProperty() as ResizeEditPropertiesModel;
-            _scaleX = vm.Scale_X;
-            _scaleY = vm.Scale_Y;
+            var resizeModel = _EditManage.GetProperty() as ResizeEditPropertiesModel;
+            _scaleX = resizeModel.Scale_X;
+            _scaleY = resizeModel.Scale_Y;
             SetProperty(ref _scale, Math.Max(_scaleX, _scaleY) * 100, nameof(Scale));
-            _transformX = vm.Transform_X;
-            _transformY = vm.Transform_Y;
+            _transformX = resizeModel.Transform_X;
+            _transformY = resizeModel.Transform_Y;
             // Whole turns are taken off, so 400 becomes 40 and 800 becomes 80.
-            while (vm.Rotate > RotateMax)
+            while (resizeModel.Rotate > RotateMax)
             {
-                vm.Rotate -= RotateMax;
+                resizeModel.Rotate -= RotateMax;
             }
             // A negative angle is moved into 0 to 360, so -30 becomes 330; the cast drops the
             // fractional degrees.
-            var _rotate = (int)((vm.Rotate < 0 ? RotateMax : 0) + vm.Rotate);
-            SetProperty(ref this._rotate, _rotate, nameof(Rotate));
+            var rotate = (int)((resizeModel.Rotate < 0 ? RotateMax : 0) + resizeModel.Rotate);
+            SetProperty(ref _rotate, rotate, nameof(Rotate));
             SaveProperty();
         }
 

@@ -104,12 +104,12 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                         switch (currentItem?.TimeLineItemType)
                         {
                             case TimeLineItemType.Image:
-                                var vm1 = _PreviewEdit.GetEditManage(currentItem);
-                                CurrentEdit = new ElementsPropertyEditVM(vm1, currentItem, _logger);
+                                var elementEditManage = _PreviewEdit.GetEditManage(currentItem);
+                                CurrentEdit = new ElementsPropertyEditVM(elementEditManage, currentItem, _logger);
                                 break;
                             case TimeLineItemType.Title:
-                                var vm0 = _PreviewEdit.GetEditManage(currentItem);
-                                CurrentEdit = new TextPropertyEditVM(vm0, currentItem, _logger);
+                                var textEditManage = _PreviewEdit.GetEditManage(currentItem);
+                                CurrentEdit = new TextPropertyEditVM(textEditManage, currentItem, _logger);
                                 break;
                             case TimeLineItemType.Media:
                             case TimeLineItemType.Sound:

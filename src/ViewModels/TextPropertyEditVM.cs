@@ -142,12 +142,12 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                 // A negative index means the combo box has no selection, and that is ignored.
                 if (value >= 0 && _EditManage != null)
                 {
-                    var background = _TextModel?.Foreground?.ToString()?.ToLower();
+                    var foreground = _TextModel?.Foreground?.ToString()?.ToLower();
                     // The existing alpha is read before the colour changes and written back
                     // afterwards, so picking a colour never resets the opacity slider.
                     byte opacity = 255;
-                    if (!string.IsNullOrEmpty(background))
-                        opacity = (ColorConverter.ConvertFromString(background) as Color?).Value.A;
+                    if (!string.IsNullOrEmpty(foreground))
+                        opacity = (ColorConverter.ConvertFromString(foreground) as Color?).Value.A;
 
                     var color = (Color)ColorConverter.ConvertFromString(FontForegroundList[value].SelectedValue);
                     color.A = opacity;
@@ -610,13 +610,13 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                 // Offsets from the view are flat indexes into the whole text. The edit manager
                 // works with a line (block) index plus an offset inside that line, so both ends
                 // are converted. For example, in the text "ab\ncd", offset 4 is line 1, offset 1.
-                var BlockId = FontContent.GetLineIndexFromCharacterIndex(startOffset);
-                var offset = startOffset - FontContent.GetCharacterIndexFromLineIndex(BlockId);
+                var blockId = FontContent.GetLineIndexFromCharacterIndex(startOffset);
+                var offset = startOffset - FontContent.GetCharacterIndexFromLineIndex(blockId);
 
                 var endBlockId = FontContent.GetLineIndexFromCharacterIndex(startOffset + selectionLength);
                 var endOffset = startOffset + selectionLength - FontContent.GetCharacterIndexFromLineIndex(endBlockId);
 
-                _EditManage?.SetSelectionText(BlockId, offset, endBlockId, endOffset);
+                _EditManage?.SetSelectionText(blockId, offset, endBlockId, endOffset);
                 UpdateTextModel();
                 NotifyPropertyChanged();
             }
@@ -661,11 +661,11 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                 // The inserted part is cut from the new text. Its line position is then found in
                 // the old model text, which is correct because the insertion point comes before
                 // the added characters.
-                var s1 = textContent.Substring(offset, addLength);
+                var addedText = textContent.Substring(offset, addLength);
                 var lineIndex = FontContent.GetLineIndexFromCharacterIndex(offset);
                 var innerOffset = offset - FontContent.GetCharacterIndexFromLineIndex(lineIndex);
 
-                _EditManage.AddText(lineIndex, innerOffset, s1);
+                _EditManage.AddText(lineIndex, innerOffset, addedText);
                 UpdateTextModel();
             }
             catch (Exception ex)

@@ -31,11 +31,11 @@ namespace MovieMaker.PropertyEditModule.Primitives.LayoutConverter
             double yIndex = yValue - metaSize.Height / scalePoint.Y / 2;
             #endregion
 
-            double x1 = xIndex / MetaEditConverterBase.BasicWidth * 100;
-            double y1 = yIndex / MetaEditConverterBase.BasicHeight * 100;
+            double leftPercent = xIndex / MetaEditConverterBase.BasicWidth * 100;
+            double topPercent = yIndex / MetaEditConverterBase.BasicHeight * 100;
 
-            var newX = this.ConverterRound(x1);
-            var newY = this.ConverterRound(y1);
+            var newX = this.ConverterRound(leftPercent);
+            var newY = this.ConverterRound(topPercent);
 
             return new Point(newX, newY);
         }
@@ -58,11 +58,11 @@ namespace MovieMaker.PropertyEditModule.Primitives.LayoutConverter
             #endregion
 
             #region Get Target Part Value
-            double a = xValue / MetaEditConverterBase.BasicWidth;
-            double b = yValue / MetaEditConverterBase.BasicHeight;
+            double xPart = xValue / MetaEditConverterBase.BasicWidth;
+            double yPart = yValue / MetaEditConverterBase.BasicHeight;
 
-            double c = a * canvasSize.Width;
-            double d = b * canvasSize.Height;
+            double centerX = xPart * canvasSize.Width;
+            double centerY = yPart * canvasSize.Height;
             #endregion
 
             #region Get Target display TopLeft
@@ -70,8 +70,8 @@ namespace MovieMaker.PropertyEditModule.Primitives.LayoutConverter
             double metaWidth = metaSize.Width * scalePoint.X;
             double metaHeight = metaSize.Height * scalePoint.Y;
 
-            double left = c - metaWidth / 2;
-            double top = d - metaHeight / 2;
+            double left = centerX - metaWidth / 2;
+            double top = centerY - metaHeight / 2;
             #endregion
 
             return new Rect(left, top, metaWidth, metaHeight);

@@ -124,8 +124,8 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             {
                 // Throws if the filter lacks a numeric "transition.fix_rotate_x" value, since
                 // int.Parse does not accept null or non-numeric text.
-                var ar = int.Parse(addClipContent.AttributeInfo.FilterRotate.Property["transition.fix_rotate_x"]?.ToString());
-                this.SetProperty<int>(ref _rotate, ar, "Rotate");
+                var rotate = int.Parse(addClipContent.AttributeInfo.FilterRotate.Property["transition.fix_rotate_x"]?.ToString());
+                this.SetProperty<int>(ref _rotate, rotate, "Rotate");
                 (this.OriginalEditPropertiesModel as MedisRotationEditPropertiesModel).MediaRotation = this.Rotate;
 
             }

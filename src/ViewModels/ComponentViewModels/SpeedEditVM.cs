@@ -122,11 +122,11 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             var speedValue = SpeedUtil.GetSpeedValue(addClipContent.Resource);
             // In and Out are inclusive frame numbers, so In 0 and Out 99 give 100 frames; the
             // count is only logged.
-            var Frames = int.Parse(addClipContent.Out) - int.Parse(addClipContent.In) + 1;
+            var frames = int.Parse(addClipContent.Out) - int.Parse(addClipContent.In) + 1;
 
             SetProperty(ref _isReverse, SpeedUtil.GetIsReverse(addClipContent.Resource), nameof(IsReverse));
             SetProperty(ref _duration, TimeConverter.ConvertToString(this.LineItem.Duration), nameof(Duration));
-            this.WriterLog($"Video Speed Frames:{Frames},duration:{this.LineItem.Duration}");
+            this.WriterLog($"Video Speed Frames:{frames},duration:{this.LineItem.Duration}");
             // A stored speed that is not exactly one of the ticks takes the nearest tick.
             SetProperty<int>(ref _speedIndex, this.SpeedTicks.IndexOf(this.SpeedTicks.OrderBy(t => Math.Abs(t - speedValue)).First()), "SpeedIndex");
             SetProperty(ref _realSpeedValue, speedValue, nameof(RealSpeedValue));
