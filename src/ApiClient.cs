@@ -394,11 +394,10 @@ namespace MovieMaker.PropertyEditModule
         public static Models.Model.EnumType.PlayStatus GetPreviewStatus()
         {
             // The returned Data is cast directly, so it must be a PlayStatus value.
-            Models.Model.EnumType.PlayStatus playStatus = (Models.Model.EnumType.PlayStatus)Entry.Instance.CallApi(new RequestEntity
+            return (Models.Model.EnumType.PlayStatus)Entry.Instance.CallApi(new RequestEntity
             {
                 Path = "Preview.MainPreviewStatus"
             }).Data;
-            return playStatus;
         }
         #endregion
     }

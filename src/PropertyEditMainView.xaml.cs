@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using MovieMaker.MVVM;
 using System.Windows;
 using System.Windows.Controls;
@@ -28,7 +27,6 @@ namespace MovieMaker.PropertyEditModule
         public PropertyEditMainView()
         {
             InitializeComponent();
-            DesignerProperties.GetIsInDesignMode(this);
         }
 
         /// <summary>

@@ -171,14 +171,14 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                 // In and Out are inclusive, hence the +1; a 50 frame effect gives a 2 second fade.
                 fadeInFrame = int.Parse(fadeIn.Out) - int.Parse(fadeIn.In) + 1;
             }
-            SetProperty(ref _fadeIn, (int)Math.Floor(fadeInFrame / (double)25), "FadeIn");
+            SetProperty(ref _fadeIn, (int)Math.Floor(fadeInFrame / 25d), "FadeIn");
            
            var fadeOut =  _audioClipData.Effects.FirstOrDefault(a => a.Title.Equals("volumefadeout", StringComparison.OrdinalIgnoreCase));
             if (fadeOut != null)
             {
                 fadeOutFrame = int.Parse(fadeOut.Out) - int.Parse(fadeOut.In) + 1;
             }
-            SetProperty(ref _fadeOut, (int)Math.Floor(fadeOutFrame / (double)25), nameof(FadeOut));
+            SetProperty(ref _fadeOut, (int)Math.Floor(fadeOutFrame / 25d), nameof(FadeOut));
             
             var volume = _audioClipData.Effects.FirstOrDefault(a => a.Title.Equals("volume", StringComparison.OrdinalIgnoreCase));
             string gain = "1";
@@ -187,7 +187,6 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                 // When no volume effect exists the gain is "1", which shows as 100 percent.
                 gain = volume.Property["gain"].ToString();
             }
-            var i = double.Parse(gain, CultureInfo.InvariantCulture);
             // The gain is written with a dot. The cast cuts off the fraction, so a gain of 0.555
             // shows as 55; decimal keeps 0.29 at 29.
             SetProperty(ref _volume, (int)(decimal.Parse(gain, CultureInfo.InvariantCulture) * 100), nameof(Volume));
@@ -210,7 +209,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             // Seconds go back to frames at 25 per second, and volume becomes a factor such as
             // "0.5", with a dot whatever the culture. A fade that was not a whole number of seconds
             // comes back shorter.
-            NewEditPropertiesModel = new AudioEditPropertiesModel((int)(FadeIn * 25), (int)(FadeOut * 25), (Volume / (double)100).ToString(CultureInfo.InvariantCulture))
+            NewEditPropertiesModel = new AudioEditPropertiesModel((int)(FadeIn * 25), (int)(FadeOut * 25), (Volume / 100d).ToString(CultureInfo.InvariantCulture))
             {
                 TimeLineItem = LineItem
             };

@@ -147,7 +147,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
                     // afterwards, so picking a colour never resets the opacity slider.
                     byte opacity = 255;
                     if (!string.IsNullOrEmpty(foreground))
-                        opacity = (ColorConverter.ConvertFromString(foreground) as Color?).Value.A;
+                        opacity = ((Color)ColorConverter.ConvertFromString(foreground)).A;
 
                     var color = (Color)ColorConverter.ConvertFromString(FontForegroundList[value].SelectedValue);
                     color.A = opacity;
@@ -278,7 +278,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels
             {
                 // Alpha is shown as a 0–100 percentage. For example, an alpha of 128 shows as
                 // about 50.2. If the model or its foreground is null, the conversion throws.
-                double alpha = (ColorConverter.ConvertFromString(_TextModel?.Foreground?.ToString()?.ToLower()) as Color?).Value.A;
+                double alpha = ((Color)ColorConverter.ConvertFromString(_TextModel?.Foreground?.ToString()?.ToLower())).A;
                 return alpha / 255.0 * 100.0;
             }
 

@@ -139,8 +139,7 @@ namespace MovieMaker.PropertyEditModule.Components.ElementEdit
         /// </summary>
         private string GetElementImage(AddClipContent content)
         {
-            string cacheElementPath = PathUtils.TimeLineCachePath;         
-            cacheElementPath = Path.Combine(cacheElementPath, "Elements");
+            string cacheElementPath = Path.Combine(PathUtils.TimeLineCachePath, "Elements");
             // Directory.CreateDirectory also succeeds when the folder already exists, so the check
             // only avoids a needless call.
             if (!Directory.Exists(cacheElementPath))

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
@@ -117,7 +116,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
             this.SizeChanged += (sender, e) =>
             {
                 DiagramCanvas diagramCanvas = this.Parent as DiagramCanvas;
-                foreach (SvgCanvasItem svgCanvasItem in this.canvas.Children.Cast<SvgCanvasItem>())
+                foreach (SvgCanvasItem svgCanvasItem in this.canvas.Children)
                 {
                     svgCanvasItem.UpdateChildElement(diagramCanvas);
                 }
@@ -225,7 +224,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                 }
                 // Children are refreshed even when the parent is not a DiagramCanvas, in which
                 // case they receive null.
-                foreach (SvgCanvasItem svgCanvasItem in this.canvas.Children.Cast<SvgCanvasItem>())
+                foreach (SvgCanvasItem svgCanvasItem in this.canvas.Children)
                 {
                     svgCanvasItem.UpdateChildElement(parent);
                 }
@@ -256,7 +255,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
                     this.svgWidth = realSize.Width;
                     this.svgHeight = realSize.Height;
                 }
-                foreach (SvgCanvasItem svgCanvasItem in this.canvas.Children.Cast<SvgCanvasItem>())
+                foreach (SvgCanvasItem svgCanvasItem in this.canvas.Children)
                 {
                     svgCanvasItem.UpdateChildElement(parent);
                 }

@@ -407,8 +407,7 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
         {
             // 25 extra units of width leave room for the caret and stop the last character from
             // wrapping. For example, text measured at 100 gives a width of 125.
-            var width = 25d;
-            this.Width = this.Document.GetFormattedTextWidth() + width;
+            this.Width = this.Document.GetFormattedTextWidth() + 25d;
             // Padding is set to zero again after measuring, in case it was changed in the
             // meantime, so the width just set stays consistent with the content.
             this.Document.PagePadding = new Thickness(0);
