@@ -336,7 +336,7 @@ namespace MovieMaker.PropertyEditModule.ViewModels.ComponentViewModels
             // comes after the merge, so a clip's own LUT file is found.
             SetProperty(ref _LUTItem, LUTS.FirstOrDefault(t => t.Label == addClipContent.AttributeInfo.LUT3D) ?? _noneLUT,
                 nameof(LUTItem));
-            IsPicture = _addClipContent.RawModel.Category.Equals("pictures", StringComparison.InvariantCultureIgnoreCase);
+            IsPicture = _addClipContent.RawModel.Category.Equals(MediaType.Pictures, StringComparison.InvariantCultureIgnoreCase);
             if (IsPicture)
             {
                 // Frame arithmetic: the clip span is Out-In+1 frames, and the difference from the
