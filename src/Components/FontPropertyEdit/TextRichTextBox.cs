@@ -341,8 +341,8 @@ namespace MovieMaker.PropertyEditModule.Components.FontPropertyEdit
         {
             // Both ends are turned into positions through the document extension, using a line
             // index plus a character offset within that line.
-            var startPointer = Document.GetTextPointerAtChartOffset(startLineIndex, charAtStartLine);
-            var endPointer = Document.GetTextPointerAtChartOffset(endLineIndex, charAtEndLine);
+            var startPointer = Document.GetTextPointerAtCharOffset(startLineIndex, charAtStartLine);
+            var endPointer = Document.GetTextPointerAtCharOffset(endLineIndex, charAtEndLine);
             this.Selection.Select(startPointer, endPointer);
         }
 

@@ -89,7 +89,7 @@ namespace MovieMaker.PropertyEditModule.Primitives.Extensions
         /// The position charOffset characters into paragraph lineIndex; past its end, the end of
         /// that paragraph, and past the last paragraph, the end of the document.
         /// </summary>
-        public static TextPointer GetTextPointerAtChartOffset(this FlowDocument doc, int lineIndex, int charOffset)
+        public static TextPointer GetTextPointerAtCharOffset(this FlowDocument doc, int lineIndex, int charOffset)
         {
             if (!(doc.Blocks.ElementAtOrDefault(lineIndex) is Paragraph paragraph))
             {
@@ -135,7 +135,7 @@ namespace MovieMaker.PropertyEditModule.Primitives.Extensions
             {
                 return false;
             }
-            var pointer = doc.GetTextPointerAtChartOffset(lineIndex, caretOffset);
+            var pointer = doc.GetTextPointerAtCharOffset(lineIndex, caretOffset);
             var lines = value.Replace("\r\n", "\n").Split('\n');
             for (int i = 0; i < lines.Length; i++)
             {
